@@ -2,6 +2,12 @@ using UnityEngine;
 
 [System.Serializable]
 public partial class ScaleUpDown : MonoBehaviour {
+    public float minScale;
+    public float maxScale;
+    public float speed;
+    private Vector3 startScale;
+    private float timer;
+
     public ScaleUpDown() {
         minScale = 1f;
         maxScale = 1f;

@@ -14,6 +14,7 @@ public class DataEditor : MonoBehaviour
 	
 	void UpdateTable(string json)
 	{
+		PlayerPrefs.SetString("DataEditor", json);
 	}
 	
 	void ClearEditor() 

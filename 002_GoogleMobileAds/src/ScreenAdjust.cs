@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum ScreenAspectRatio
-{
-    none = 0,
-    sixteen_nine,
-    three_two,
-    four_three
-}
-
 public class ScreenAdjust : MonoBehaviour
 {
     public ScreenAspectRatio aspectRatio;
