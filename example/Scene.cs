@@ -77,6 +77,7 @@ public static class Scene
 		// Title.
 		GameObject title = Make("Title", root, 0, 0, false);
 		SweetRunTitle sweetRunTitle = title.AddComponent<SweetRunTitle>();
+		sweetRunLogin.titleScreen = title;
 		sweetRunTitle.logo = Art("TitleLogo", title, 0, 150, 360, 120).gameObject;
 		sweetRunTitle.startButton = Button("Start", title, 0, -60, 160, 50);
 		sweetRunTitle.highScoreText = Text("HighScore", title, 0, 40, 6, NumText.ALIGN_FONT.CENTER);
@@ -93,14 +94,16 @@ public static class Scene
 		sweetRunTitle.logout = FindIn(onlineMenu, "Logout");
 		Button("Home", title, -300, 80);
 		sweetRunTitle.playOnGoogle = Button("PlayOnGoogle", title, -300, 20).gameObject;
-		sweetRunTitle.giftizButton = Button("Giftiz", title, -300, -40, 60, 40).targetRenderer;
+		sweetRunTitle.giftizButton = Art("Giftiz", title, -300, -40, 60, 40);
+		sweetRunTitle.giftizButton.gameObject.AddComponent<ButtonObject>();
 		sweetRunTitle.m_textureInvisible = Blank("giftiz_invisible", 60, 40);
 		sweetRunTitle.m_textureNaked = Blank("giftiz_naked", 60, 40);
 		sweetRunTitle.m_textureBadge = Blank("giftiz_badge", 60, 40);
 		sweetRunTitle.m_textureWarning = Blank("giftiz_warning", 60, 40);
-		ButtonObject donateButton = Button("Donate", title, -300, -100);
+		SpriteRenderer donateButton = Art("Donate", title, -300, -100, 120, 40);
+		donateButton.gameObject.AddComponent<ButtonObject>();
 		SweetRunDonate donate = donateButton.gameObject.AddComponent<SweetRunDonate>();
-		donate.render = donateButton.targetRenderer;
+		donate.render = donateButton;
 		donate.donate_OK = Blank("donate_OK", 120, 40);
 
 		// Tutorial.

@@ -85,7 +85,6 @@ namespace UnityEngine
             Host.objects.Add(this);
             transform = (Transform)Attach(typeof(Transform));
         }
-        public GameObject() : this("New Game Object") { }
 
         public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         public Collider collider => GetComponent<Collider>();

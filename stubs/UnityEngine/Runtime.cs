@@ -30,8 +30,11 @@ namespace UnityEngine
 
         public static string PersistentDataPath
         {
-            get => dataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                Assembly.GetEntryAssembly()?.GetName().Name ?? "Game");
+            get
+            {
+                string local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                return dataPath ??= Path.Combine(local == "" ? Path.GetTempPath() : local, Assembly.GetEntryAssembly()?.GetName().Name ?? "Game");
+            }
             set { dataPath = value; PlayerPrefs.Load(); }
         }
 
