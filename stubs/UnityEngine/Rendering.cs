@@ -252,16 +252,27 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static GUISkin skin { get; set; }
 
-        internal static void Begin() { saved.Clear(); origin = Vector2.zero; }
+        // Buttons that were drawn under the press: only these can answer its release.
+        static readonly List<Rect> pressed = new List<Rect>();
+
+        internal static void Begin()
+        {
+            saved.Clear();
+            origin = Vector2.zero;
+            if (Input.GetMouseButtonDown(0)) pressed.Clear();
+        }
         static void Push(float x, float y) { saved.Push(origin); origin += new Vector2(x, y); }
         static void Pop() { if (saved.Count > 0) origin = saved.Pop(); }
 
-        // True on the frame the mouse is released inside (GUI space: origin top-left, y down).
+        // True on the frame the mouse is released inside, when it was also pressed inside while the
+        // button was drawn (GUI space: origin top-left, y down).
         public static bool Button(Rect position, string text, GUIStyle style)
         {
-            if (!Input.GetMouseButtonUp(0)) return false;
             Vector3 m = Input.mousePosition;
-            return position.Contains(new Vector2(m.x - origin.x, Screen.height - m.y - origin.y));
+            var r = new Rect(position.x + origin.x, position.y + origin.y, position.width, position.height);
+            bool inside = r.Contains(new Vector2(m.x, Screen.height - m.y));
+            if (Input.GetMouseButtonDown(0) && inside) pressed.Add(r);
+            return Input.GetMouseButtonUp(0) && inside && pressed.Contains(r);
         }
 
         public static void Label(Rect position, string text, GUIStyle style) { }
