@@ -58,6 +58,7 @@ public static class Scene
 		IntroScreen introScreen = intro.AddComponent<IntroScreen>();
 		introScreen.logoBG = Art("LogoBG", intro, 0, 0, 800, 480);
 		introScreen.logo = Art("Logo", intro, 0, 0, 300, 150);
+		introScreen.logo.color = new Color(1, 1, 1, 0);
 		introScreen.ads = ads;
 
 		GameObject login = Make("Login", root);

@@ -29,6 +29,8 @@ public abstract class GameTest : IDisposable
 		ButtonObject.ActiveLayer = 1;
 		PauseRun.IsPauseBtnDown = false;
 		SweetRunSettings.IsLifeBonus = false;
+		SweetRunSettings.IS_MOBILE = true;
+		SweetRunScoreResult.IsStompRed = SweetRunScoreResult.IsEatCandy = false;
 		GiftizBinding.giftizButtonState = GiftizBinding.GiftizButtonState.Idle;
 		PlayGamesPlatform.RefuseSignIn = false;
 		PlayGamesPlatform.Instance.localUser.Authenticate(null);

@@ -110,11 +110,11 @@ public class ScrollBox : MonoBehaviour
                       || _screenRect.Contains(new Vector3(targetRect.x + targetRect.width * 0.5f, targetRect.y + targetRect.height * 0.5f, 0));
 
 
-        // Input.mousePosition has y up while targetRect has y down, so the hit test and drag sign
-        // use mixed axes.
+        // Input.mousePosition has y up while targetRect has y down, so the hit test flips y; the
+        // drag keeps y up, so dragging up raises scrollPos.y.
         Vector3 mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0);
 
-        if (Input.GetMouseButtonDown(0) && targetRect.Contains(mousePos))
+        if (Input.GetMouseButtonDown(0) && targetRect.Contains(new Vector3(mousePos.x, Screen.height - mousePos.y, 0)))
         {
             isDrag = true;
         }
