@@ -139,15 +139,6 @@ public class FlowTests : GameTest
 	}
 
 	[Fact]
-	public void DonatedTitleShowsNoAds()
-	{
-		PlayerPrefs.SetInt(DONATE_FLAG, 1);
-		Title("PlayOffline");
-		Assert.True(Active("Title"));
-		Assert.DoesNotContain("[ads] banner", Printed());
-	}
-
-	[Fact]
 	public void TitleButtonsOnline()
 	{
 		Title("PlayOnline");

@@ -74,6 +74,14 @@ public abstract class GameTest : IDisposable
 		Start("wait 4", "click PlayOffline", "wait 2", "click Start", "wait 0.5", "tap 400 100", "wait 1.5");
 	}
 
+	/// <summary>Donates at the title: the test's own call completes the purchase in the billing stand-in.</summary>
+	protected void Donate()
+	{
+		Start("wait 4", "click PlayOffline", "wait 2");
+		OpenIABEventManager.CompletePurchaseForTest("sweetsrun.donation1");
+		Printed();
+	}
+
 	protected static GameObject Find(string name) => Scene.Find(name);
 
 	protected static T Get<T>(string name) where T : Component => Scene.Find(name).GetComponent<T>();

@@ -125,7 +125,7 @@ public class RunTests : GameTest
 	[Fact]
 	public void HeartAbsorbsAHitThenTheRunnerFalls()
 	{
-		PlayerPrefs.SetInt("SweetRun.Donate.52941946904640529479", 1);
+		Donate();
 		StartRun();
 		T("runner")["sugarRushNum"] = 99;
 		Assert.True(Active("HeartUI"));
