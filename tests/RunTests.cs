@@ -49,6 +49,20 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
+	public void ATimedTapClearsAnObstacle()
+	{
+		StartRun();
+		T("runner")["sugarRushNum"] = 99;
+		Until(() => Find("ob_box(Clone)(1-0)") != null);
+		Transform ob = Find("ob_box(Clone)(1-0)").transform;
+		Until(() => ob.localPosition.x < -40);
+		Play("tap 400 100");
+		Until(() => ob.localPosition.x < -110);
+		Assert.False(utils.GetBool(T("runner")["_isFalling"]));
+		Assert.True(G("score") > 0);
+	}
+
+	[Fact]
 	public void StageSpawnsAdvancesAndSpeedsUp()
 	{
 		StartRun();
