@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
@@ -15,15 +14,6 @@ public class FlowTests : GameTest
 	static int Medal => Enumerable.Range(0, 3).Single(i => Find("Right").transform.GetChild(i).gameObject.activeSelf);
 
 	static void Title(string login) => Start("wait 4", "click " + login, "wait 2");
-
-	static void Relaunch()
-	{
-		Host.Reset();
-		Host.PersistentDataPath = Host.PersistentDataPath;
-		typeof(IntroScreen).GetField("IsShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		SweetRunLogin.IsLogin = false;
-		Program.Start();
-	}
 
 	static void ToResult(string login)
 	{

@@ -18,9 +18,23 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Host.Reset();
 		Host.SetScreen(800, 480);
 		Host.PersistentDataPath = folder;
+		NewProcess();
+		Console.SetOut(output);
+	}
+
+	/// <summary>Starts the program again: saved settings read back from their file, the game's statics afresh.</summary>
+	protected static void Relaunch()
+	{
+		Host.PersistentDataPath = Host.PersistentDataPath;
+		NewProcess();
+		Program.Start();
+	}
+
+	static void NewProcess()
+	{
+		Host.Reset();
 		typeof(IntroScreen).GetField("IsShow", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
 		SweetRunLogin.IsLogin = false;
 		SweetRunTitle.IsTitleScreen = true;
@@ -36,7 +50,6 @@ public abstract class GameTest : IDisposable
 		PlayGamesPlatform.Instance.localUser.Authenticate(null);
 		PlayGamesPlatform.Instance.SignOut();
 		UnityEngine.Random.InitState(7);
-		Console.SetOut(output);
 	}
 
 	public void Dispose()
