@@ -265,6 +265,8 @@ public class ComponentTests : GameTest
 		void At(float y, bool held) { Host.MousePosition = V(400, y); Host.MouseHeld = held; F(); }
 		At(390, false); F(); At(390, true); At(420, true);
 		Eq(30f, s.scrollPos.y);
+		At(100, false); At(390, true);
+		Eq(30f, s.scrollPos.y);
 		Eq(new Rect(0, 0, 184, 300), c.box);
 	}
 

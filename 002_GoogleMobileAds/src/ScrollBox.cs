@@ -117,13 +117,14 @@ public class ScrollBox : MonoBehaviour
         if (Input.GetMouseButtonDown(0) && targetRect.Contains(new Vector3(mousePos.x, Screen.height - mousePos.y, 0)))
         {
             isDrag = true;
+            prevMousePos = mousePos;
         }
         else if (isDrag && Input.GetMouseButtonUp(0))
         {
             isDrag = false;
         }
 
-        // Dragging moves the content by the raw pixel mouse delta.
+        // Dragging moves the content by the raw pixel mouse delta; the press frame moves nothing.
         if (isDrag)
         {
             Vector3 delta = mousePos - prevMousePos;
