@@ -34,7 +34,7 @@ public static class Scene
 		sun.speed = 0.5f;
 		background.SetActive(true);
 
-		GameObject root = Make("SweetRun", null, 0, 0, false);
+		GameObject root = Make("Game", null, 0, 0, false);
 		root.AddComponent<GameDB>();
 		DisplayAds ads = root.AddComponent<DisplayAds>();
 		root.AddComponent<ReportAchievements>();

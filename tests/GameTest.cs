@@ -14,7 +14,7 @@ public abstract class GameTest : IDisposable
 {
 	readonly TextWriter console = Console.Out;
 	readonly StringWriter output = new StringWriter();
-	readonly string folder = Path.Combine(Path.GetTempPath(), "sweetrun-test-" + Guid.NewGuid().ToString("N"));
+	readonly string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
 	protected GameTest()
 	{

@@ -82,13 +82,13 @@ public class ServiceTests : GameTest
 		string title = Printed();
 		Assert.Contains("[ads] banner YOUR_BANNER_AD_UNIT_ID loaded at Bottom", title);
 		Assert.Contains("[adbuddiz] ShowAd", title);
-		GameObject root = Find("SweetRun");
+		GameObject root = Find("Game");
 		root.SendMessage("DestroyBanner");
 		Assert.Contains("banner YOUR_BANNER_AD_UNIT_ID destroyed", Printed());
 		root.SendMessage("DisplayBanner");
 		root.SendMessage("DisplayFullAd");
 		Assert.Contains("[ads] interstitial YOUR_FULLSCREEN_AD_UNIT_ID loaded", Printed());
-		Assert.True(Get<DisplayAds>("SweetRun").interstitial.IsLoaded());
+		Assert.True(Get<DisplayAds>("Game").interstitial.IsLoaded());
 		Application.LoadLevel(0);
 		Host.Frame();
 		string gone = Printed();
