@@ -88,7 +88,7 @@ public class ServiceTests : GameTest
 		root.SendMessage("DisplayBanner");
 		root.SendMessage("DisplayFullAd");
 		Assert.Contains("[ads] interstitial YOUR_FULLSCREEN_AD_UNIT_ID loaded", Printed());
-		Assert.True(Get<DisplayAds>("Game").interstitial.IsLoaded());
+		Assert.True(root.GetComponent<DisplayAds>().interstitial.IsLoaded());
 		Application.LoadLevel(0);
 		Host.Frame();
 		string gone = Printed();
