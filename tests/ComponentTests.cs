@@ -268,6 +268,11 @@ public class ComponentTests : GameTest
 		At(100, false); At(390, true);
 		Eq(30f, s.scrollPos.y);
 		Eq(new Rect(0, 0, 184, 300), c.box);
+		var m = Add<ScrollBox>(V(0, 150), V(200, 100, 1), false);
+		m.skin = s.skin; m.content = c; m.targetCamera = Camera.main;
+		m.gameObject.SetActive(true); F();
+		Camera.main.transform.position = V(0, 50); F();
+		Eq(new Rect(300, 90, 200, 100), m.targetRect);
 	}
 
 	[Fact]

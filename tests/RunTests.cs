@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -148,8 +149,9 @@ public class RunTests : GameTest
 		Frames(1);
 		Assert.Equal("Run", State);
 		Until(() => N("Hit 1 echo") == 2);
-		Frames(1);
+		Frames(2);
 		Assert.Equal("Fall", State);
+		Assert.Equal(new[] { "Fall" }, R.GetComponentsInChildren<SpriteAnimation>().Where(a => a.enabled).Select(a => a.AnimName));
 		Assert.True(Active("GameRoot"));
 		Until(() => Active("Result"));
 		Assert.False(Active("GameRoot"));

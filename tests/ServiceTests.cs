@@ -167,6 +167,10 @@ public class ServiceTests : GameTest
 		c.r ^= 1;
 		tex.SetPixel(6, 0, c);
 		Assert.Null(save.LoadDataFromTexture(tex));
+		tex = new Texture2D(4, 4);
+		for (int i = 0; i < 16; i++)
+			tex.SetPixel(i % 4, i / 4, Color.white);
+		Assert.Null(save.LoadDataFromTexture(tex));
 	}
 
 	[Fact]

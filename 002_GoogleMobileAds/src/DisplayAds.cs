@@ -49,7 +49,9 @@ public class DisplayAds : MonoBehaviour
 
 	public void DisplayFullAd()
 	{
-		// This only starts loading; nothing here shows the interstitial once it is loaded.
+		// This only starts loading; nothing here shows the interstitial once it is loaded. The
+		// previous one is released first.
+		DestroyFullAd();
 		this.interstitial = new InterstitialAd(SweetRunSettings.FULLSCREEN_AD_ID);
 
 		AdRequest request = new AdRequest.Builder().Build();

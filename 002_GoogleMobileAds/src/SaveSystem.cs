@@ -158,8 +158,8 @@ public class SaveSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads the layout written by SaveToFile. Returns null when the first 8 MD5 bytes of the
-    /// decoded data do not match the stored hash.
+    /// Reads the layout written by SaveToFile. Returns null when the stored length does not fit in
+    /// the image, or when the first 8 MD5 bytes of the decoded data do not match the stored hash.
     /// </summary>
     public Hashtable LoadDataFromTexture(Texture2D tex)
     {
@@ -179,8 +179,9 @@ public class SaveSystem : MonoBehaviour
         byte texWidth = GetByteDataFromPixel(tex, 12, 0);
         byte texHeight = GetByteDataFromPixel(tex, 13, 0);
 
-        // The length comes from the image unchecked, so an image holding no save data can give a
-        // huge or negative length.
+        // An image holding no save data can give a huge or negative length.
+        if (l < 0 || l > tex.width * tex.height - 14)
+            return null;
         byte[] dat = new byte[l];
         for (int i = 0; i < l; i++)
         {

@@ -64,9 +64,6 @@ public class ScrollBox : MonoBehaviour
             return;
         }
 
-        // Stored before the comparison below, so that camera-position check always compares equal;
-        // camera moves are caught only by _cameraUpdate.
-        _prevCameraPos = targetCamera.transform.position;
         if (!targetCamera.enabled)
         {
             _cameraUpdate = true;
@@ -97,6 +94,7 @@ public class ScrollBox : MonoBehaviour
             targetRect.height = Mathf.Abs(sMax.y - sMin.y);
 
             _prevPos = transform.position;
+            _prevCameraPos = targetCamera.transform.position;
             _screenWidth = Screen.width;
             _screenHeight = Screen.height;
             style.normal.textColor = Color.white;

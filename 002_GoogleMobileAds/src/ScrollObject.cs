@@ -18,10 +18,7 @@ public class ScrollObject : MonoBehaviour
 	public string SpeedKey;
 			
 	private Vector2 vel;	
-	/// <summary>
-	/// Static and advanced by every instance, so its rate grows with the number of scrollers.
-	/// </summary>
-	public static float noiseTimer = 0;
+	public float noiseTimer = 0;
 	
 	
 	void Init(bool resetPos = true) {

@@ -39,7 +39,7 @@ public class SpriteAnimController : MonoBehaviour
 		if (newAnim != null)
 			newAnim.enabled = true;
 		
-		if (currentAnim != null)
+		if (currentAnim != null && currentAnim != newAnim)
 			currentAnim.enabled = false;
 		
 		currentState = state;
