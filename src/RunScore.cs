@@ -93,7 +93,7 @@ public class RunScore : MonoBehaviour {
 			speedUp = 3;
 
 		// With candy 1, difficulty 2 and speed 1, the sum is 10 × (1 + 1 + 0.5 + 0) = 25.
-		int sum = (int)Mathf.RoundToInt(initailPoints * (1 + candyUp + diffUp + speedUp));
+		int sum = Mathf.RoundToInt(initailPoints * (1 + candyUp + diffUp + speedUp));
 		currentScore += sum;
 		game ["score"] = currentScore;
 

@@ -32,8 +32,8 @@ public class ScreenOverlay : MonoBehaviour
             {
                 // For a sprite-sheet sprite the rect is stretched to the whole sheet and shifted
                 // back by the sprite's offset, so sheet UVs map onto the screen.
-                sHscale = (float)spriteSheet.width / ren.sprite.rect.width;
-                sVscale = (float)spriteSheet.height / ren.sprite.rect.height;
+                sHscale = spriteSheet.width / ren.sprite.rect.width;
+                sVscale = spriteSheet.height / ren.sprite.rect.height;
                 sX = -ren.sprite.rect.x * bound.x / ren.sprite.rect.width;
                 sY = -ren.sprite.rect.y * bound.y / ren.sprite.rect.height;
             }
